@@ -38,6 +38,7 @@ public class EndGame : MonoBehaviour
         }
         _tdm.SetBoxText("Tous les joueurs");
         PlayersManager.Instance.ShowAllStudentsChar(true);
+        StartCoroutine(GameManager.Instance.CalculateAndShowScore());
         // The round counts as a success only if no player's samurai ended in a danger zone.
         success = !(PlayersManager.Instance.CurrentPlayers.Any(x => x.Samurai.IsInsideDangerZone));
 

@@ -203,7 +203,8 @@ public class GameManager : MonoBehaviour
     {
         PlayersManager.Instance.NewWaitTurn(_charSpawnPoint.transform.position);
         _turnDisplayManager.WaitForNextTurn();
-        Timer.SetTimerMinutes(TimeOfTurn);
+        Timer.TimerEventArgs.GameState = State.WAITING;
+        Timer.SetTimerMinutes(WaitingTime);
 
     }
 

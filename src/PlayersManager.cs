@@ -268,17 +268,16 @@ public class PlayersManager : MonoBehaviour
         }
         else
         {
-            // Otherwise the cycle resets: flipping everyone and then flipping the current players
-            // back leaves only the current ones marked as played. For example, 5 students with 4
-            // picked and 1 unplayed gives 1 > 4 false, so everyone except those 4 becomes unplayed
-            // again.
+            // Otherwise the cycle starts again: everyone becomes unplayed but the current players,
+            // who are marked as played. For example, 5 students with 4 picked and 1 unplayed gives
+            // 1 > 4 false, so only those 4 stay played.
             foreach (Student student in _allPlayers)
             {
-                student.AlreadyPlayed = !student.AlreadyPlayed;
+                student.AlreadyPlayed = false;
             }
             foreach (Student student in _currentPlayers)
             {
-                student.AlreadyPlayed = !student.AlreadyPlayed;
+                student.AlreadyPlayed = true;
             }
         }
         _currentPlayers.Clear();

@@ -42,9 +42,9 @@ public class Roxanne : MonoBehaviour, IWorldCanvas
 
         _text.text = "Attention! Certains samouraïs sont dans une zone dangereuse!";
         _animator.SetBool("Walk", true);
-        // The walk stops as soon as either the x or the z distance to the target falls within 0.1.
+        // The walk goes on until both the x and the z distance to the target are within 0.1.
         while (Mathf.Abs(transform.position.z - _x1.position.z) > 0.1f
-            && Mathf.Abs(transform.position.x - _x1.position.x) > 0.1f)
+            || Mathf.Abs(transform.position.x - _x1.position.x) > 0.1f)
         {
             // Lerping from the current position by deltaTime times speed eases out, closing a
             // fixed fraction of the remaining gap each frame.
