@@ -275,6 +275,9 @@ public class JobTests : GameTest
 
         AudioManager.Instance.WindSpeed();
         Assert.Contains("[son] Vent", Output.ToString());
+        Assert.DoesNotContain("[son] Retour", Output.ToString());
+        Assert.False(Host.Execute("click Quitter"));
+        Assert.Contains("[son] Retour", Output.ToString());
     }
 
     [Fact]

@@ -10,40 +10,72 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine;
 
-public class YieldInstruction { }
-public sealed class WaitForSeconds : YieldInstruction { internal readonly float s; public WaitForSeconds(float seconds) { s = seconds; } }
-public sealed class WaitForEndOfFrame : YieldInstruction { }
-public sealed class WaitForFixedUpdate : YieldInstruction { }
+public class YieldInstruction
+{
+}
+
+public sealed class WaitForSeconds : YieldInstruction
+{
+    internal readonly float _seconds;
+
+    public WaitForSeconds(float seconds)
+    {
+        _seconds = seconds;
+    }
+}
+
+public sealed class WaitForEndOfFrame : YieldInstruction
+{
+}
+
+public sealed class WaitForFixedUpdate : YieldInstruction
+{
+}
+
+// What a coroutine waits for before its next step.
+internal enum CoroutineWait
+{
+    NextFrame,
+    Seconds,
+    EndOfFrame,
+    FixedStep,
+    OtherCoroutine,
+}
+
 public sealed class Coroutine : YieldInstruction
 {
-    internal MonoBehaviour owner;
-    internal IEnumerator it;
-    internal bool done;
-    internal int kind, frame; // kind: 0 next frame, 1 seconds, 2 end of frame, 3 fixed step, 4 another coroutine
-    internal long step;
-    internal double until;
-    internal Coroutine on;
-    internal Coroutine() { }
+    internal MonoBehaviour _owner;
+    internal IEnumerator _routine;
+    internal bool _isDone;
+    internal CoroutineWait _wait;
+    internal int _resumeFrame;
+    internal long _resumeStep;
+    internal double _resumeTime;
+    internal Coroutine _awaited;
+
+    internal Coroutine()
+    {
+    }
 }
 
 public static class Time
 {
     public static float deltaTime { get; internal set; }
     public static float timeScale { get; set; } = 1f;
-    public static float time => (float)Rt.time;
     public static float fixedDeltaTime { get; set; } = 0.02f;
 }
 
-public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
+public enum KeyCode
+{
+    None = 0,
+    Mouse0 = 323,
+}
 
 public static class Input
 {
-    public static Vector3 mousePosition => Rt.mouse;
-    public static bool GetMouseButtonDown(int button) => button == 0 && Rt.down;
-    public static bool GetMouseButton(int button) => button == 0 && Rt.held;
-    public static bool GetMouseButtonUp(int button) => button == 0 && Rt.up;
-    public static bool GetKeyDown(KeyCode key) => key == KeyCode.Mouse0 && Rt.down;
-    public static bool GetKeyUp(KeyCode key) => key == KeyCode.Mouse0 && Rt.up;
+    public static Vector3 mousePosition => EngineRuntime.MousePosition;
+    public static bool GetMouseButtonDown(int button) => button == 0 && EngineRuntime.MousePressedThisFrame;
+    public static bool GetKeyUp(KeyCode key) => key == KeyCode.Mouse0 && EngineRuntime.MouseReleasedThisFrame;
 }
 
 public static class Debug
@@ -54,292 +86,646 @@ public static class Debug
 }
 
 // The engine's state and work; Engine (Host.cs) is the host's door to it.
-internal static class Rt
+internal static class EngineRuntime
 {
-    internal static readonly List<GameObject> objects = new();
-    internal static readonly List<(string name, Action build)> scenes = new();
-    static readonly List<Coroutine> cos = new();
-    static readonly List<Component> starts = new();
-    static readonly List<Object> doomed = new();
-    static readonly Dictionary<(Type, string), MethodInfo> msgs = new();
-    static readonly Dictionary<Type, FieldInfo[]> fields = new();
-    internal static int building, frame, active = -1, pendingLoad = -1;
-    internal static long steps;
-    internal static double time, fixedAcc;
-    internal static bool inFrame, inEnd, loading, quit, down, held, up, pressQ, releaseQ;
-    internal static Vector3 mouse;
-    internal static GameObject pressOn, pressed;
+    internal static readonly List<GameObject> Objects = new();
+    internal static readonly List<(string Name, Action Build)> Scenes = new();
+    private static readonly List<Coroutine> Coroutines = new();
+    private static readonly List<Component> PendingStarts = new();
+    private static readonly List<Object> Doomed = new();
+    private static readonly Dictionary<(Type, string), MethodInfo> MessageMethods = new();
+    private static readonly Dictionary<Type, FieldInfo[]> CopiedFields = new();
+    private static int BuildDepth;
+    private static int FrameCount;
+    private static int PendingSceneIndex = -1;
+    private static long FixedStepCount;
+    private static double FixedTimeAccumulator;
+    private static bool InFrame;
+    private static bool InEndOfFrame;
+    private static bool LoadingScene;
+    private static GameObject PressedObject;
+    internal static int ActiveSceneIndex = -1;
+    internal static double ElapsedTime;
+    internal static bool QuitRequested;
+    internal static bool MousePressedThisFrame;
+    internal static bool MouseHeld;
+    internal static bool MouseReleasedThisFrame;
+    internal static bool PressQueued;
+    internal static bool ReleaseQueued;
+    internal static Vector3 MousePosition;
+    internal static GameObject PressTarget;
 
-    internal static GameObject[] Live() => objects.Where(g => !g.asset).ToArray();
+    internal static GameObject[] LiveObjects() => Objects.Where(o => !o._isAsset).ToArray();
 
-    static MethodInfo Find(Type type, string name)
+    // The method answering a message on that type (the type itself or a base below MonoBehaviour), or null.
+    private static MethodInfo FindMessageMethod(Type type, string name)
     {
-        if (msgs.TryGetValue((type, name), out var m)) return m;
-        for (var t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                 .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-        return msgs[(type, name)] = m;
+        if (MessageMethods.TryGetValue((type, name), out var method))
+        {
+            return method;
+        }
+        for (var declaring = type; method == null && declaring != null && declaring != typeof(MonoBehaviour); declaring = declaring.BaseType)
+        {
+            method = declaring.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
+        }
+        return MessageMethods[(type, name)] = method;
     }
 
-    internal static void Send(Component c, string name, object arg = null)
+    internal static void SendMessage(Component component, string name, object argument = null)
     {
-        if (c is not MonoBehaviour mb) return;
-        var m = Find(c.GetType(), name);
-        if (m == null) return;
+        if (component is not MonoBehaviour behaviour)
+        {
+            return;
+        }
+        var method = FindMessageMethod(component.GetType(), name);
+        if (method == null)
+        {
+            return;
+        }
         try
         {
-            if (m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null) is IEnumerator e && mb.go.activeInHierarchy) StartCo(mb, e);
+            var arguments = method.GetParameters().Length == 1 ? new[] { argument } : null;
+            if (method.Invoke(component, arguments) is IEnumerator routine && behaviour._gameObject.activeInHierarchy)
+            {
+                StartCoroutine(behaviour, routine);
+            }
         }
-        catch (Exception ex) { Debug.LogError(ex is TargetInvocationException t ? t.InnerException : ex); }
+        catch (Exception exception)
+        {
+            Debug.LogError(exception is TargetInvocationException invocation ? invocation.InnerException : exception);
+        }
     }
 
-    internal static void SendAll(GameObject g, string name, object arg = null)
+    internal static void SendMessageToObject(GameObject target, string name, object argument = null)
     {
-        if (g is null || g.dead || g.asset || !g.activeInHierarchy) return;
-        foreach (var c in g.comps.ToArray()) if (c.awoken && !c.dead) Send(c, name, arg);
+        if (target is null || target._isDestroyed || target._isAsset || !target.activeInHierarchy)
+        {
+            return;
+        }
+        foreach (var component in target._components.ToArray())
+        {
+            if (component._isAwake && !component._isDestroyed)
+            {
+                SendMessage(component, name, argument);
+            }
+        }
     }
 
     // Brings a component's Awake / OnEnable / OnDisable state in line with its object's activity.
-    internal static void SyncComp(Component c)
+    internal static void SyncComponent(Component component)
     {
-        var g = c.go;
-        if (building > 0 || c.dead || g.asset) return;
-        if (!c.awoken && g.activeInHierarchy) { c.awoken = true; Send(c, "Awake"); }
-        bool want = !c.dead && c.awoken && g.activeInHierarchy && c.On;
-        if (want && !c.live) { c.live = true; Send(c, "OnEnable"); if (!c.started && c is MonoBehaviour) starts.Add(c); }
-        else if (!want && c.live) { c.live = false; Send(c, "OnDisable"); }
-        if (!g.activeInHierarchy && c is MonoBehaviour) Kill(c);
+        var owner = component._gameObject;
+        if (BuildDepth > 0 || component._isDestroyed || owner._isAsset)
+        {
+            return;
+        }
+        if (!component._isAwake && owner.activeInHierarchy)
+        {
+            component._isAwake = true;
+            SendMessage(component, "Awake");
+        }
+        bool wanted = !component._isDestroyed && component._isAwake && owner.activeInHierarchy && component.IsEnabledSelf;
+        if (wanted && !component._isLive)
+        {
+            component._isLive = true;
+            SendMessage(component, "OnEnable");
+            if (!component._isStarted && component is MonoBehaviour)
+            {
+                PendingStarts.Add(component);
+            }
+        }
+        else if (!wanted && component._isLive)
+        {
+            component._isLive = false;
+            SendMessage(component, "OnDisable");
+        }
+        if (!owner.activeInHierarchy && component is MonoBehaviour)
+        {
+            StopCoroutines(component);
+        }
     }
 
-    internal static void Sync(GameObject g)
+    internal static void SyncObject(GameObject target)
     {
-        if (building > 0 || g.asset || g.dead) return;
-        foreach (var c in g.comps.ToArray()) SyncComp(c);
-        if (!g.activeInHierarchy) Phys.Forget(g);
-        foreach (var k in g.transform.kids.ToArray()) Sync(k.go);
+        if (BuildDepth > 0 || target._isAsset || target._isDestroyed)
+        {
+            return;
+        }
+        foreach (var component in target._components.ToArray())
+        {
+            SyncComponent(component);
+        }
+        if (!target.activeInHierarchy)
+        {
+            PhysicsWorld.Forget(target);
+        }
+        foreach (var child in target.transform._children.ToArray())
+        {
+            SyncObject(child._gameObject);
+        }
     }
 
     internal static void Build(Action build)
     {
-        building++;
-        try { build(); } finally { building--; }
-        if (building == 0) foreach (var g in Live()) foreach (var c in g.comps.ToArray()) SyncComp(c);
-    }
-
-    internal static Coroutine StartCo(MonoBehaviour owner, IEnumerator e)
-    {
-        var co = new Coroutine { owner = owner, it = e };
-        cos.Add(co);
-        Step(co);
-        return co;
-    }
-
-    static void Step(Coroutine co)
-    {
-        while (!co.done)
+        BuildDepth++;
+        try
         {
-            if (co.owner.dead || !co.owner.go.activeInHierarchy) { End(co, false); return; }
-            bool more;
-            try { more = co.it.MoveNext(); } catch (Exception ex) { Debug.LogError(ex); more = false; }
-            if (co.done) return;
-            if (!more) { End(co, true); return; }
-            switch (co.it.Current)
+            build();
+        }
+        finally
+        {
+            BuildDepth--;
+        }
+        if (BuildDepth == 0)
+        {
+            foreach (var target in LiveObjects())
             {
-                case WaitForSeconds w: co.kind = 1; co.frame = frame + 1; co.until = time + w.s; return;
-                case WaitForEndOfFrame: co.kind = 2; co.frame = inFrame && !inEnd ? frame : frame + 1; return;
-                case WaitForFixedUpdate: co.kind = 3; co.step = steps + 1; return;
-                case Coroutine c: if (c.done) continue; co.kind = 4; co.on = c; return;
-                case IEnumerator sub: var s = StartCo(co.owner, sub); if (s.done) continue; co.kind = 4; co.on = s; return;
-                default: co.kind = 0; co.frame = frame + 1; return;
+                foreach (var component in target._components.ToArray())
+                {
+                    SyncComponent(component);
+                }
+            }
+        }
+    }
+
+    internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+    {
+        var coroutine = new Coroutine { _owner = owner, _routine = routine };
+        Coroutines.Add(coroutine);
+        StepCoroutine(coroutine);
+        return coroutine;
+    }
+
+    // Runs a coroutine up to its next yield and records what it then waits for.
+    private static void StepCoroutine(Coroutine coroutine)
+    {
+        while (!coroutine._isDone)
+        {
+            if (coroutine._owner._isDestroyed || !coroutine._owner._gameObject.activeInHierarchy)
+            {
+                EndCoroutine(coroutine, false);
+                return;
+            }
+            bool more;
+            try
+            {
+                more = coroutine._routine.MoveNext();
+            }
+            catch (Exception exception)
+            {
+                Debug.LogError(exception);
+                more = false;
+            }
+            if (coroutine._isDone)
+            {
+                return;
+            }
+            if (!more)
+            {
+                EndCoroutine(coroutine, true);
+                return;
+            }
+            switch (coroutine._routine.Current)
+            {
+                case WaitForSeconds wait:
+                    coroutine._wait = CoroutineWait.Seconds;
+                    coroutine._resumeFrame = FrameCount + 1;
+                    coroutine._resumeTime = ElapsedTime + wait._seconds;
+                    return;
+                case WaitForEndOfFrame:
+                    coroutine._wait = CoroutineWait.EndOfFrame;
+                    coroutine._resumeFrame = InFrame && !InEndOfFrame ? FrameCount : FrameCount + 1;
+                    return;
+                case WaitForFixedUpdate:
+                    coroutine._wait = CoroutineWait.FixedStep;
+                    coroutine._resumeStep = FixedStepCount + 1;
+                    return;
+                case Coroutine awaited:
+                    if (awaited._isDone)
+                    {
+                        continue;
+                    }
+                    coroutine._wait = CoroutineWait.OtherCoroutine;
+                    coroutine._awaited = awaited;
+                    return;
+                case IEnumerator nested:
+                    var started = StartCoroutine(coroutine._owner, nested);
+                    if (started._isDone)
+                    {
+                        continue;
+                    }
+                    coroutine._wait = CoroutineWait.OtherCoroutine;
+                    coroutine._awaited = started;
+                    return;
+                default:
+                    coroutine._wait = CoroutineWait.NextFrame;
+                    coroutine._resumeFrame = FrameCount + 1;
+                    return;
             }
         }
     }
 
     // A finished coroutine resumes those waiting on it at once; a stopped one does not.
-    static void End(Coroutine co, bool finished)
+    private static void EndCoroutine(Coroutine coroutine, bool finished)
     {
-        co.done = true;
-        cos.Remove(co);
-        if (finished) foreach (var w in cos.ToArray()) if (!w.done && w.kind == 4 && w.on == co) Step(w);
+        coroutine._isDone = true;
+        Coroutines.Remove(coroutine);
+        if (finished)
+        {
+            foreach (var waiting in Coroutines.ToArray())
+            {
+                if (!waiting._isDone && waiting._wait == CoroutineWait.OtherCoroutine && waiting._awaited == coroutine)
+                {
+                    StepCoroutine(waiting);
+                }
+            }
+        }
     }
 
-    static void Kill(Component c)
+    private static void StopCoroutines(Component owner)
     {
-        foreach (var co in cos.ToArray()) if (ReferenceEquals(co.owner, c)) { co.done = true; cos.Remove(co); }
+        foreach (var coroutine in Coroutines.ToArray())
+        {
+            if (ReferenceEquals(coroutine._owner, owner))
+            {
+                coroutine._isDone = true;
+                Coroutines.Remove(coroutine);
+            }
+        }
     }
 
-    static void Resume(Func<Coroutine, bool> ready) { foreach (var co in cos.ToArray()) if (!co.done && ready(co)) Step(co); }
+    private static void ResumeCoroutines(Func<Coroutine, bool> ready)
+    {
+        foreach (var coroutine in Coroutines.ToArray())
+        {
+            if (!coroutine._isDone && ready(coroutine))
+            {
+                StepCoroutine(coroutine);
+            }
+        }
+    }
 
     internal static void Frame(float seconds)
     {
-        frame++;
-        inFrame = true;
+        FrameCount++;
+        InFrame = true;
         Time.deltaTime = seconds * Time.timeScale;
-        time += Time.deltaTime;
-        down = up = false;
-        if (pressQ) { pressQ = false; down = held = true; pressed = pressOn; pressOn = null; }
-        else if (releaseQ) { releaseQ = false; up = true; held = false; }
-
-        while (starts.Count > 0)
+        ElapsedTime += Time.deltaTime;
+        MousePressedThisFrame = false;
+        MouseReleasedThisFrame = false;
+        if (PressQueued)
         {
-            var batch = starts.ToArray();
-            starts.Clear();
-            foreach (var c in batch) if (c.live && !c.started) { c.started = true; Send(c, "Start"); }
+            PressQueued = false;
+            MousePressedThisFrame = true;
+            MouseHeld = true;
+            PressedObject = PressTarget;
+            PressTarget = null;
+        }
+        else if (ReleaseQueued)
+        {
+            ReleaseQueued = false;
+            MouseReleasedThisFrame = true;
+            MouseHeld = false;
         }
 
-        bool hit = pressed is not null && !pressed.dead && pressed.GetComponent<Collider>() is not null;
-        if (down && hit) SendAll(pressed, "OnMouseDown");
-        if (held && hit) SendAll(pressed, "OnMouseDrag");
-        if (up) { if (hit) SendAll(pressed, "OnMouseUp"); pressed = null; }
-
-        foreach (var g in Live()) foreach (var c in g.comps.ToArray()) if (c.live && c.started) Send(c, "Update");
-
-        Resume(c => c.frame <= frame && (c.kind == 0 || c.kind == 1 && time + 1e-6 >= c.until));
-
-        fixedAcc += Time.deltaTime;
-        while (Time.fixedDeltaTime > 0 && fixedAcc >= Time.fixedDeltaTime - 1e-6)
+        while (PendingStarts.Count > 0)
         {
-            fixedAcc -= Time.fixedDeltaTime;
-            steps++;
-            Phys.Step(Time.fixedDeltaTime);
-            Resume(c => c.kind == 3 && c.step <= steps);
+            var batch = PendingStarts.ToArray();
+            PendingStarts.Clear();
+            foreach (var component in batch)
+            {
+                if (component._isLive && !component._isStarted)
+                {
+                    component._isStarted = true;
+                    SendMessage(component, "Start");
+                }
+            }
         }
 
-        inEnd = true;
-        Resume(c => c.kind == 2 && c.frame <= frame);
-        inEnd = false;
-        Destroys();
-        if (pendingLoad >= 0) { int i = pendingLoad; pendingLoad = -1; LoadNow(i); }
-        inFrame = false;
+        bool pressedCollider = PressedObject is not null && !PressedObject._isDestroyed && PressedObject.GetComponent<Collider>() is not null;
+        if (MousePressedThisFrame && pressedCollider)
+        {
+            SendMessageToObject(PressedObject, "OnMouseDown");
+        }
+        if (MouseHeld && pressedCollider)
+        {
+            SendMessageToObject(PressedObject, "OnMouseDrag");
+        }
+        if (MouseReleasedThisFrame)
+        {
+            if (pressedCollider)
+            {
+                SendMessageToObject(PressedObject, "OnMouseUp");
+            }
+            PressedObject = null;
+        }
+
+        foreach (var target in LiveObjects())
+        {
+            foreach (var component in target._components.ToArray())
+            {
+                if (component._isLive && component._isStarted)
+                {
+                    SendMessage(component, "Update");
+                }
+            }
+        }
+
+        ResumeCoroutines(waiting => waiting._resumeFrame <= FrameCount
+            && (waiting._wait == CoroutineWait.NextFrame || waiting._wait == CoroutineWait.Seconds && ElapsedTime + 1e-6 >= waiting._resumeTime));
+
+        FixedTimeAccumulator += Time.deltaTime;
+        while (Time.fixedDeltaTime > 0 && FixedTimeAccumulator >= Time.fixedDeltaTime - 1e-6)
+        {
+            FixedTimeAccumulator -= Time.fixedDeltaTime;
+            FixedStepCount++;
+            PhysicsWorld.Step(Time.fixedDeltaTime);
+            ResumeCoroutines(c => c._wait == CoroutineWait.FixedStep && c._resumeStep <= FixedStepCount);
+        }
+
+        InEndOfFrame = true;
+        ResumeCoroutines(c => c._wait == CoroutineWait.EndOfFrame && c._resumeFrame <= FrameCount);
+        InEndOfFrame = false;
+        DestroyDoomed();
+        if (PendingSceneIndex >= 0)
+        {
+            int index = PendingSceneIndex;
+            PendingSceneIndex = -1;
+            LoadSceneNow(index);
+        }
+        InFrame = false;
     }
 
-    internal static void Destroy(Object o) { if (o is not null && !o.dead && !doomed.Contains(o)) doomed.Add(o); }
-
-    internal static void Destroys()
+    internal static void Destroy(Object target)
     {
-        while (doomed.Count > 0)
+        if (target is not null && !target._isDestroyed && !Doomed.Contains(target))
         {
-            var batch = doomed.ToArray();
-            doomed.Clear();
-            foreach (var o in batch) DestroyNow(o);
+            Doomed.Add(target);
         }
     }
 
-    static void Off(Component c) { if (c.live) { c.live = false; Send(c, "OnDisable"); } }
-
-    static void DestroyNow(Object o)
+    private static void DestroyDoomed()
     {
-        if (o is Transform tr) o = tr.go;
-        if (o.dead) return;
-        if (o is Component c)
+        while (Doomed.Count > 0)
         {
-            Off(c);
-            if (c.awoken) Send(c, "OnDestroy");
-            c.go.comps.Remove(c); c.dead = true; Kill(c);
+            var batch = Doomed.ToArray();
+            Doomed.Clear();
+            foreach (var target in batch)
+            {
+                DestroyNow(target);
+            }
+        }
+    }
+
+    private static void Disable(Component component)
+    {
+        if (component._isLive)
+        {
+            component._isLive = false;
+            SendMessage(component, "OnDisable");
+        }
+    }
+
+    private static void DestroyNow(Object target)
+    {
+        if (target is Transform transform)
+        {
+            target = transform._gameObject;
+        }
+        if (target._isDestroyed)
+        {
             return;
         }
-        if (o is not GameObject g) { o.dead = true; return; }
-        var all = g.GetComponentsInChildren<Transform>(true);
-        foreach (var t in all) foreach (var x in t.go.comps.ToArray()) Off(x);
-        foreach (var t in all) foreach (var x in t.go.comps.ToArray()) if (x.awoken) Send(x, "OnDestroy");
-        g.transform.par?.kids.Remove(g.transform);
-        foreach (var t in all)
+        if (target is Component component)
         {
-            Phys.Forget(t.go);
-            objects.Remove(t.go);
-            t.go.dead = true;
-            foreach (var x in t.go.comps) { x.dead = true; Kill(x); }
+            Disable(component);
+            if (component._isAwake)
+            {
+                SendMessage(component, "OnDestroy");
+            }
+            component._gameObject._components.Remove(component);
+            component._isDestroyed = true;
+            StopCoroutines(component);
+            return;
+        }
+        if (target is not GameObject destroyed)
+        {
+            target._isDestroyed = true;
+            return;
+        }
+        var hierarchy = destroyed.GetComponentsInChildren<Transform>(true);
+        foreach (var node in hierarchy)
+        {
+            foreach (var part in node._gameObject._components.ToArray())
+            {
+                Disable(part);
+            }
+        }
+        foreach (var node in hierarchy)
+        {
+            foreach (var part in node._gameObject._components.ToArray())
+            {
+                if (part._isAwake)
+                {
+                    SendMessage(part, "OnDestroy");
+                }
+            }
+        }
+        destroyed.transform._parent?._children.Remove(destroyed.transform);
+        foreach (var node in hierarchy)
+        {
+            PhysicsWorld.Forget(node._gameObject);
+            Objects.Remove(node._gameObject);
+            node._gameObject._isDestroyed = true;
+            foreach (var part in node._gameObject._components)
+            {
+                part._isDestroyed = true;
+                StopCoroutines(part);
+            }
         }
     }
 
-    internal static void Load(int i) { if (inFrame || loading) pendingLoad = i; else LoadNow(i); }
-
-    static void LoadNow(int i)
+    internal static void LoadScene(int index)
     {
-        loading = true;
+        if (InFrame || LoadingScene)
+        {
+            PendingSceneIndex = index;
+        }
+        else
+        {
+            LoadSceneNow(index);
+        }
+    }
+
+    private static void LoadSceneNow(int index)
+    {
+        LoadingScene = true;
         try
         {
-            active = i;
-            foreach (var g in Live()) if (!g.dead && g.transform.par is null && !g.keep) DestroyNow(g);
-            Build(scenes[i].build);
-            Destroys();
+            ActiveSceneIndex = index;
+            foreach (var root in LiveObjects())
+            {
+                if (!root._isDestroyed && root.transform._parent is null && !root._keepOnLoad)
+                {
+                    DestroyNow(root);
+                }
+            }
+            Build(Scenes[index].Build);
+            DestroyDoomed();
         }
-        finally { loading = false; }
+        finally
+        {
+            LoadingScene = false;
+        }
     }
 
-    static FieldInfo[] Fields(Type type)
+    // The fields a copy of the component takes over: those of its type and its bases below Component.
+    private static FieldInfo[] FieldsToCopy(Type type)
     {
-        if (fields.TryGetValue(type, out var f)) return f;
-        var l = new List<FieldInfo>();
-        for (var t = type; t != typeof(Component); t = t.BaseType)
-            l.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
-        return fields[type] = l.ToArray();
+        if (CopiedFields.TryGetValue(type, out var cached))
+        {
+            return cached;
+        }
+        var fields = new List<FieldInfo>();
+        for (var declaring = type; declaring != typeof(Component); declaring = declaring.BaseType)
+        {
+            fields.AddRange(declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+        }
+        return CopiedFields[type] = fields.ToArray();
     }
 
     // References into the copied hierarchy point at the copies; lists, arrays and events are new collections.
-    static object Remap(object v, Dictionary<object, object> map)
+    private static object Remap(object value, Dictionary<object, object> copies)
     {
-        switch (v)
+        switch (value)
         {
-            case null: return null;
-            case Object o: return map.TryGetValue(o, out var n) ? n : o;
-            case UnityEventBase e: return e.Clone();
-            case Array a when a.Rank == 1:
-                var r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) r.SetValue(Remap(a.GetValue(i), map), i);
-                return r;
-            case IList l when v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>):
-                var nl = (IList)Activator.CreateInstance(v.GetType());
-                foreach (var x in l) nl.Add(Remap(x, map));
-                return nl;
-            default: return v;
+            case null:
+                return null;
+            case Object original:
+                return copies.TryGetValue(original, out var copy) ? copy : original;
+            case UnityEventBase unityEvent:
+                return unityEvent.Clone();
+            case Array array when array.Rank == 1:
+                var newArray = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+                for (int index = 0; index < array.Length; index++)
+                {
+                    newArray.SetValue(Remap(array.GetValue(index), copies), index);
+                }
+                return newArray;
+            case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+                var newList = (IList)Activator.CreateInstance(value.GetType());
+                foreach (var item in list)
+                {
+                    newList.Add(Remap(item, copies));
+                }
+                return newList;
+            default:
+                return value;
         }
     }
 
-    internal static Object Clone(Object orig, Transform parent, bool pose, Vector3 pos, Quaternion rot)
+    internal static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
     {
-        if (orig is null || orig.dead) throw new ArgumentException("The Object you want to instantiate is null.");
-        var src = orig as GameObject ?? (orig as Component)?.go;
-        if (src is null) { var o = orig.Copy(); o.nm = orig.nm + "(Clone)"; return o; }
-        var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-        foreach (var t in src.GetComponentsInChildren<Transform>(true))
+        if (original is null || original._isDestroyed)
         {
-            var g = new GameObject(t.go.nm, true) { tg = t.go.tg, self = t.go.self };
-            map[t.go] = g;
-            foreach (var c in t.go.comps)
+            throw new ArgumentException("The Object you want to instantiate is null.");
+        }
+        var source = original as GameObject ?? (original as Component)?._gameObject;
+        if (source is null)
+        {
+            var copy = original.ShallowCopy();
+            copy._name = original._name + "(Clone)";
+            return copy;
+        }
+        var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+        foreach (var node in source.GetComponentsInChildren<Transform>(true))
+        {
+            var objectCopy = new GameObject(node._gameObject._name, true)
             {
-                var n = (Component)RuntimeHelpers.GetUninitializedObject(c.GetType());
-                n.go = g;
-                g.comps.Add(n);
-                map[c] = n;
+                _tag = node._gameObject._tag,
+                _activeSelf = node._gameObject._activeSelf,
+            };
+            copies[node._gameObject] = objectCopy;
+            foreach (var component in node._gameObject._components)
+            {
+                var componentCopy = (Component)RuntimeHelpers.GetUninitializedObject(component.GetType());
+                componentCopy._gameObject = objectCopy;
+                objectCopy._components.Add(componentCopy);
+                copies[component] = componentCopy;
             }
         }
-        foreach (var kv in map)
-            if (kv.Key is Component c)
+        foreach (var pair in copies)
+        {
+            if (pair.Key is Component component)
             {
-                foreach (var f in Fields(c.GetType())) f.SetValue(kv.Value, Remap(f.GetValue(c), map));
-                ((Component)kv.Value).Cloned();
+                foreach (var field in FieldsToCopy(component.GetType()))
+                {
+                    field.SetValue(pair.Value, Remap(field.GetValue(component), copies));
+                }
+                ((Component)pair.Value).OnCloned();
             }
-        var root = (GameObject)map[src];
-        var rt = root.transform;
-        root.nm = src.nm + "(Clone)";
-        rt.par = parent;
-        if (parent is not null) parent.kids.Add(rt);
-        else { rt.lp = src.transform.position; rt.lr = src.transform.rotation; }
-        if (pose) { rt.position = pos; rt.rotation = rot; }
-        Sync(root);
-        return orig is GameObject ? root : (Object)map[orig];
+        }
+        var root = (GameObject)copies[source];
+        var rootTransform = root.transform;
+        root._name = source._name + "(Clone)";
+        rootTransform._parent = parent;
+        if (parent is not null)
+        {
+            parent._children.Add(rootTransform);
+        }
+        else
+        {
+            rootTransform._localPosition = source.transform.position;
+            rootTransform._localRotation = source.transform.rotation;
+        }
+        if (placed)
+        {
+            rootTransform.position = position;
+            rootTransform.rotation = rotation;
+        }
+        SyncObject(root);
+        return original is GameObject ? root : (Object)copies[original];
     }
 
     internal static void Reset()
     {
-        foreach (var g in objects) { g.dead = true; foreach (var c in g.comps) c.dead = true; }
-        objects.Clear(); scenes.Clear(); cos.Clear(); starts.Clear(); doomed.Clear();
-        building = frame = 0; active = pendingLoad = -1; steps = 0; time = fixedAcc = 0;
-        inFrame = inEnd = loading = quit = down = held = up = pressQ = releaseQ = false;
-        mouse = default; pressOn = pressed = null;
-        Time.deltaTime = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
-        EventSystem.cur = null;
-        Phys.Clear();
+        foreach (var target in Objects)
+        {
+            target._isDestroyed = true;
+            foreach (var component in target._components)
+            {
+                component._isDestroyed = true;
+            }
+        }
+        Objects.Clear();
+        Scenes.Clear();
+        Coroutines.Clear();
+        PendingStarts.Clear();
+        Doomed.Clear();
+        BuildDepth = 0;
+        FrameCount = 0;
+        ActiveSceneIndex = -1;
+        PendingSceneIndex = -1;
+        FixedStepCount = 0;
+        ElapsedTime = 0;
+        FixedTimeAccumulator = 0;
+        InFrame = false;
+        InEndOfFrame = false;
+        LoadingScene = false;
+        QuitRequested = false;
+        MousePressedThisFrame = false;
+        MouseHeld = false;
+        MouseReleasedThisFrame = false;
+        PressQueued = false;
+        ReleaseQueued = false;
+        MousePosition = default;
+        PressTarget = null;
+        PressedObject = null;
+        Time.deltaTime = 0;
+        Time.timeScale = 1f;
+        Time.fixedDeltaTime = 0.02f;
+        EventSystem.CurrentInstance = null;
+        PhysicsWorld.Clear();
     }
 }

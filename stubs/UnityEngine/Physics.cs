@@ -16,18 +16,24 @@ public class BoxCollider : Collider
 {
     public Vector3 center;
     public Vector3 size = Vector3.one;
-    internal Vector3 Min => transform.position + center - size * 0.5f;
-    internal Vector3 Max => transform.position + center + size * 0.5f;
+    internal Vector3 MinimumCorner => transform.position + center - size * 0.5f;
+    internal Vector3 MaximumCorner => transform.position + center + size * 0.5f;
 }
 
-public class Collider2D : Behaviour { }
+public class Collider2D : Behaviour
+{
+}
 
 [Flags]
 public enum RigidbodyConstraints
 {
-    None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-    FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-    FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+    None = 0,
+    FreezePositionX = 2,
+    FreezePositionY = 4,
+    FreezePositionZ = 8,
+    FreezeRotationX = 16,
+    FreezeRotationY = 32,
+    FreezeRotationZ = 64,
 }
 
 public class Rigidbody : Component
@@ -37,116 +43,198 @@ public class Rigidbody : Component
     public Vector3 velocity;
 }
 
+// The game only receives it in OnCollisionEnter; nothing here reads it.
 public class Collision
 {
-    public Collider collider { get; }
-    public GameObject gameObject => collider.go;
-    public Transform transform => collider.transform;
-    internal Collision(Collider other) { collider = other; }
+    internal Collision()
+    {
+    }
 }
 
-internal static class Phys
+internal static class PhysicsWorld
 {
-    const float Eps = 1e-4f;
-    static HashSet<(Collider, Collider)> pairs = new();
-    static HashSet<(Rigidbody, BoxCollider)> contacts = new();
+    private const float Tolerance = 1e-4f;
+    private static HashSet<(Collider BodyCollider, Collider Trigger)> TriggerOverlaps = new();
+    private static HashSet<(Rigidbody Body, BoxCollider Support)> Contacts = new();
 
-    internal static void Clear() { pairs.Clear(); contacts.Clear(); }
-
-    // A deactivated or destroyed object leaves its overlaps and contacts without a message.
-    internal static void Forget(GameObject g)
+    internal static void Clear()
     {
-        pairs.RemoveWhere(p => ReferenceEquals(p.Item1.go, g) || ReferenceEquals(p.Item2.go, g));
-        contacts.RemoveWhere(p => ReferenceEquals(p.Item1.go, g) || ReferenceEquals(p.Item2.go, g));
+        TriggerOverlaps.Clear();
+        Contacts.Clear();
     }
 
-    static bool Ok(Component c) => !c.dead && !c.go.asset && c.go.activeInHierarchy && (c is not Collider k || k.enabled);
-    static bool Foot(BoxCollider a, BoxCollider b) { Vector3 a0 = a.Min, a1 = a.Max, b0 = b.Min, b1 = b.Max; return a0.x < b1.x && b0.x < a1.x && a0.z < b1.z && b0.z < a1.z; }
-    static bool Overlap(BoxCollider a, BoxCollider b) => Foot(a, b) && a.Min.y < b.Max.y && b.Min.y < a.Max.y;
-    static BoxCollider Box(Rigidbody rb) => rb.go.comps.OfType<BoxCollider>().FirstOrDefault(b => b.enabled && !b.isTrigger);
-    static bool Mine(Rigidbody rb, Collider b) { for (var t = b.transform; t is not null; t = t.par) if (ReferenceEquals(t, rb.transform)) return true; return false; }
-    static Component[] All() => Rt.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).ToArray();
-
-    internal static void Step(float dt)
+    // A deactivated or destroyed object leaves its overlaps and contacts without a message.
+    internal static void Forget(GameObject gone)
     {
-        var all = All();
-        var boxes = all.OfType<BoxCollider>().Where(b => b.enabled).ToArray();
-        var bodies = all.OfType<Rigidbody>().ToArray();
-        foreach (var rb in bodies) Move(rb, boxes, dt);
+        TriggerOverlaps.RemoveWhere(p => ReferenceEquals(p.BodyCollider._gameObject, gone) || ReferenceEquals(p.Trigger._gameObject, gone));
+        Contacts.RemoveWhere(p => ReferenceEquals(p.Body._gameObject, gone) || ReferenceEquals(p.Support._gameObject, gone));
+    }
+
+    private static bool IsActive(Component component)
+    {
+        return !component._isDestroyed
+            && !component._gameObject._isAsset
+            && component._gameObject.activeInHierarchy
+            && (component is not Collider collider || collider.enabled);
+    }
+
+    // Whether two boxes overlap seen from above (on x and z).
+    private static bool FootprintsOverlap(BoxCollider first, BoxCollider second)
+    {
+        Vector3 firstMinimum = first.MinimumCorner;
+        Vector3 firstMaximum = first.MaximumCorner;
+        Vector3 secondMinimum = second.MinimumCorner;
+        Vector3 secondMaximum = second.MaximumCorner;
+        return firstMinimum.x < secondMaximum.x && secondMinimum.x < firstMaximum.x
+            && firstMinimum.z < secondMaximum.z && secondMinimum.z < firstMaximum.z;
+    }
+
+    private static bool BoxesOverlap(BoxCollider first, BoxCollider second)
+    {
+        return FootprintsOverlap(first, second)
+            && first.MinimumCorner.y < second.MaximumCorner.y
+            && second.MinimumCorner.y < first.MaximumCorner.y;
+    }
+
+    private static BoxCollider SolidBoxOf(Rigidbody body) => body._gameObject._components.OfType<BoxCollider>().FirstOrDefault(b => b.enabled && !b.isTrigger);
+
+    private static bool BelongsTo(Rigidbody body, Collider collider)
+    {
+        for (var node = collider.transform; node is not null; node = node._parent)
+        {
+            if (ReferenceEquals(node, body.transform))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private static Component[] ActiveComponents() => EngineRuntime.LiveObjects().Where(o => o.activeInHierarchy).SelectMany(o => o._components).ToArray();
+
+    internal static void Step(float deltaTime)
+    {
+        var components = ActiveComponents();
+        var boxes = components.OfType<BoxCollider>().Where(b => b.enabled).ToArray();
+        var bodies = components.OfType<Rigidbody>().ToArray();
+        foreach (var body in bodies)
+        {
+            MoveBody(body, boxes, deltaTime);
+        }
 
         // Contacts: a body's box bottom resting on the top of another solid box.
-        var touch = new HashSet<(Rigidbody, BoxCollider)>();
-        foreach (var rb in bodies)
+        var touching = new HashSet<(Rigidbody Body, BoxCollider Support)>();
+        foreach (var body in bodies)
         {
-            var me = Box(rb);
-            if (me is null) continue;
-            float bottom = me.Min.y;
-            foreach (var b in boxes)
-                if (!b.isTrigger && !Mine(rb, b) && Math.Abs(b.Max.y - bottom) <= Eps && Foot(me, b)) touch.Add((rb, b));
+            var ownBox = SolidBoxOf(body);
+            if (ownBox is null)
+            {
+                continue;
+            }
+            float bottom = ownBox.MinimumCorner.y;
+            foreach (var box in boxes)
+            {
+                if (!box.isTrigger && !BelongsTo(body, box) && Math.Abs(box.MaximumCorner.y - bottom) <= Tolerance && FootprintsOverlap(ownBox, box))
+                {
+                    touching.Add((body, box));
+                }
+            }
         }
-        var newContacts = touch.Where(p => !contacts.Contains(p)).ToArray();
-        contacts = touch;
-        foreach (var (rb, b) in newContacts)
+        var newContacts = touching.Where(c => !Contacts.Contains(c)).ToArray();
+        Contacts = touching;
+        foreach (var (body, support) in newContacts)
         {
-            var me = Box(rb);
-            if (me is null || !Ok(rb) || !Ok(b)) continue;
-            Rt.SendAll(rb.go, "OnCollisionEnter", new Collision(b));
-            Rt.SendAll(b.go, "OnCollisionEnter", new Collision(me));
+            if (SolidBoxOf(body) is null || !IsActive(body) || !IsActive(support))
+            {
+                continue;
+            }
+            EngineRuntime.SendMessageToObject(body._gameObject, "OnCollisionEnter", new Collision());
+            EngineRuntime.SendMessageToObject(support._gameObject, "OnCollisionEnter", new Collision());
         }
 
         // Triggers: a collider of a body overlapping a trigger box of another object.
-        var now = new HashSet<(Collider, Collider)>();
-        foreach (var rb in bodies)
-            foreach (var a in rb.go.comps.OfType<BoxCollider>().Where(c => c.enabled).ToArray())
-                foreach (var b in boxes)
-                    if (b.isTrigger && !ReferenceEquals(b.go, rb.go) && !now.Contains((b, a)) && Overlap(a, b)) now.Add((a, b));
-        var old = pairs;
-        pairs = now;
-        foreach (var p in old.Where(p => !now.Contains(p)).ToArray())
-            if (Ok(p.Item1) && Ok(p.Item2)) { Rt.SendAll(p.Item1.go, "OnTriggerExit", p.Item2); Rt.SendAll(p.Item2.go, "OnTriggerExit", p.Item1); }
-        foreach (var p in now.Where(p => !old.Contains(p)).ToArray())
-            if (pairs.Contains(p) && Ok(p.Item1) && Ok(p.Item2)) { Rt.SendAll(p.Item1.go, "OnTriggerEnter", p.Item2); Rt.SendAll(p.Item2.go, "OnTriggerEnter", p.Item1); }
+        var overlapping = new HashSet<(Collider BodyCollider, Collider Trigger)>();
+        foreach (var body in bodies)
+        {
+            foreach (var bodyBox in body._gameObject._components.OfType<BoxCollider>().Where(b => b.enabled).ToArray())
+            {
+                foreach (var box in boxes)
+                {
+                    if (box.isTrigger && !ReferenceEquals(box._gameObject, body._gameObject) && !overlapping.Contains((box, bodyBox)) && BoxesOverlap(bodyBox, box))
+                    {
+                        overlapping.Add((bodyBox, box));
+                    }
+                }
+            }
+        }
+        var previous = TriggerOverlaps;
+        TriggerOverlaps = overlapping;
+        foreach (var pair in previous.Where(p => !overlapping.Contains(p)).ToArray())
+        {
+            if (IsActive(pair.BodyCollider) && IsActive(pair.Trigger))
+            {
+                EngineRuntime.SendMessageToObject(pair.BodyCollider._gameObject, "OnTriggerExit", pair.Trigger);
+                EngineRuntime.SendMessageToObject(pair.Trigger._gameObject, "OnTriggerExit", pair.BodyCollider);
+            }
+        }
+        foreach (var pair in overlapping.Where(p => !previous.Contains(p)).ToArray())
+        {
+            if (TriggerOverlaps.Contains(pair) && IsActive(pair.BodyCollider) && IsActive(pair.Trigger))
+            {
+                EngineRuntime.SendMessageToObject(pair.BodyCollider._gameObject, "OnTriggerEnter", pair.Trigger);
+                EngineRuntime.SendMessageToObject(pair.Trigger._gameObject, "OnTriggerEnter", pair.BodyCollider);
+            }
+        }
     }
 
     // Gravity and velocity; a falling box stops on the highest solid top it crosses this step.
-    static void Move(Rigidbody rb, BoxCollider[] boxes, float dt)
+    private static void MoveBody(Rigidbody body, BoxCollider[] boxes, float deltaTime)
     {
-        var k = rb.constraints;
-        if (rb.useGravity && (k & RigidbodyConstraints.FreezePositionY) == 0) rb.velocity.y -= 9.81f * dt;
-        if ((k & RigidbodyConstraints.FreezePositionX) != 0) rb.velocity.x = 0;
-        if ((k & RigidbodyConstraints.FreezePositionY) != 0) rb.velocity.y = 0;
-        if ((k & RigidbodyConstraints.FreezePositionZ) != 0) rb.velocity.z = 0;
-        Vector3 v = rb.velocity, p = rb.transform.position;
-        if (v.x == 0 && v.y == 0 && v.z == 0) return;
-        var me = Box(rb);
-        if (me is not null && v.y < 0)
+        var constraints = body.constraints;
+        if (body.useGravity && (constraints & RigidbodyConstraints.FreezePositionY) == 0)
         {
-            float bottom = me.Min.y, next = bottom + v.y * dt;
-            BoxCollider best = null;
-            foreach (var b in boxes)
+            body.velocity.y -= 9.81f * deltaTime;
+        }
+        if ((constraints & RigidbodyConstraints.FreezePositionX) != 0)
+        {
+            body.velocity.x = 0;
+        }
+        if ((constraints & RigidbodyConstraints.FreezePositionY) != 0)
+        {
+            body.velocity.y = 0;
+        }
+        if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
+        {
+            body.velocity.z = 0;
+        }
+        Vector3 velocity = body.velocity;
+        Vector3 position = body.transform.position;
+        if (velocity.x == 0 && velocity.y == 0 && velocity.z == 0)
+        {
+            return;
+        }
+        var ownBox = SolidBoxOf(body);
+        if (ownBox is not null && velocity.y < 0)
+        {
+            float bottom = ownBox.MinimumCorner.y;
+            float nextBottom = bottom + velocity.y * deltaTime;
+            BoxCollider highest = null;
+            foreach (var box in boxes)
             {
-                float top = b.Max.y;
-                if (!b.isTrigger && !Mine(rb, b) && top <= bottom + Eps && top >= next && Foot(me, b) && (best is null || top > best.Max.y)) best = b;
+                float top = box.MaximumCorner.y;
+                if (!box.isTrigger && !BelongsTo(body, box) && top <= bottom + Tolerance && top >= nextBottom
+                    && FootprintsOverlap(ownBox, box) && (highest is null || top > highest.MaximumCorner.y))
+                {
+                    highest = box;
+                }
             }
-            if (best is not null)
+            if (highest is not null)
             {
-                rb.transform.position = new Vector3(p.x + v.x * dt, p.y + best.Max.y - bottom, p.z + v.z * dt);
-                rb.velocity.y = 0;
+                body.transform.position = new Vector3(position.x + velocity.x * deltaTime, position.y + highest.MaximumCorner.y - bottom, position.z + velocity.z * deltaTime);
+                body.velocity.y = 0;
                 return;
             }
         }
-        rb.transform.position = p + v * dt;
-    }
-
-    internal static GameObject Pick()
-    {
-        float x = Rt.mouse.x, z = Rt.mouse.y;
-        BoxCollider best = null;
-        foreach (var b in All().OfType<BoxCollider>())
-        {
-            Vector3 a0 = b.Min, a1 = b.Max;
-            if (b.enabled && !b.isTrigger && a0.x <= x && x <= a1.x && a0.z <= z && z <= a1.z && (best is null || a1.y > best.Max.y)) best = b;
-        }
-        return best?.go;
+        body.transform.position = position + velocity * deltaTime;
     }
 }

@@ -4,28 +4,38 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
     }
 
     // A load asked during a frame happens at its end; asked outside a frame, at once.
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings => Rt.scenes.Count;
+        public static int sceneCountInBuildSettings => EngineRuntime.Scenes.Count;
 
-        public static Scene GetActiveScene() => new Scene { buildIndex = Rt.active, name = Rt.active >= 0 ? Rt.scenes[Rt.active].name : "" };
+        public static Scene GetActiveScene() => new Scene { buildIndex = EngineRuntime.ActiveSceneIndex };
 
         public static void LoadScene(int sceneBuildIndex)
         {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= Rt.scenes.Count)
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= EngineRuntime.Scenes.Count)
+            {
                 Debug.LogError("Scene with build index: " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-            else Rt.Load(sceneBuildIndex);
+            }
+            else
+            {
+                EngineRuntime.LoadScene(sceneBuildIndex);
+            }
         }
 
         public static void LoadScene(string sceneName)
         {
-            int i = Rt.scenes.FindIndex(s => s.name == sceneName);
-            if (i < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-            else Rt.Load(i);
+            int index = EngineRuntime.Scenes.FindIndex(scene => scene.Name == sceneName);
+            if (index < 0)
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+            }
+            else
+            {
+                EngineRuntime.LoadScene(index);
+            }
         }
     }
 }
@@ -34,7 +44,8 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public static bool CanStreamedLevelBeLoaded(string levelName) => Rt.scenes.Exists(s => s.name == levelName);
-        public static void Quit() => Rt.quit = true;
+        public static bool CanStreamedLevelBeLoaded(string levelName) => EngineRuntime.Scenes.Exists(scene => scene.Name == levelName);
+
+        public static void Quit() => EngineRuntime.QuitRequested = true;
     }
 }
