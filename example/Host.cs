@@ -241,7 +241,7 @@ namespace Example
             _shown = screen;
         }
 
-        public Button FindButton(string name, int n)
+        Button FindButton(string name, int n)
         {
             Button button = Engine.SceneObjects
                 .Where(go => go.activeInHierarchy && go.name == name)

@@ -176,6 +176,7 @@ public class JobTests : GameTest
         Assert.True(Find("AngleMort", 2).activeSelf);
         Do("wait 4");
         Assert.Equal(good.Name, TextOf("Boite"));
+        Assert.False(bad.Samurai.gameObject.activeSelf);
         Assert.Equal("Hit", good.Dummy.GetComponent<Animator>().CurrentState);
         Assert.Equal("Jump", good.Samurai.GetComponent<Animator>().CurrentState);
 
