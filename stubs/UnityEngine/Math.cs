@@ -134,11 +134,17 @@ public struct Quaternion
     }
 }
 
-// The game only sets camera viewports; nothing here reads them.
+// A camera's viewport, in screen fractions.
 public struct Rect
 {
+    public float x, y, width, height;
+
     public Rect(float x, float y, float width, float height)
     {
+        this.x = x;
+        this.y = y;
+        this.width = width;
+        this.height = height;
     }
 }
 
