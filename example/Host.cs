@@ -45,8 +45,16 @@ namespace Example
             while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
             {
                 _out.WriteLine("> " + line);
-                if (!Execute(line))
-                    break;
+                try
+                {
+                    if (!Execute(line))
+                        break;
+                }
+                catch (Exception exception)
+                {
+                    // As the frame loop does for an Update, the error is printed and the next line read.
+                    Debug.LogError(exception);
+                }
             }
         }
 
@@ -215,15 +223,18 @@ namespace Example
         }
 
         /// <summary>
-        /// Prints and returns the active texts, fields and buttons, and the main camera's name.
+        /// Prints and returns the active texts, fields and buttons, and the cameras that render, with
+        /// where they stand.
         /// </summary>
         public string Look()
         {
             var screen = new StringBuilder();
             foreach (KeyValuePair<Component, string> shown in Screen())
                 screen.AppendLine(Line(shown));
-            Camera main = Camera.main;
-            screen.AppendLine("Caméra : " + (main != null ? main.name : "aucune"));
+            List<string> cameras = Engine.SceneObjects.Where(go => go.activeInHierarchy)
+                .Select(go => go.GetComponent<Camera>()).Where(c => c != null && c.enabled)
+                .Select(c => c.name + " " + c.transform.position).ToList();
+            screen.AppendLine("Caméra : " + (cameras.Count > 0 ? string.Join(", ", cameras) : "aucune"));
             _out.Write(screen);
             return screen.ToString();
         }

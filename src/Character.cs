@@ -139,7 +139,6 @@ public abstract class Character : MonoBehaviour, IWorldCanvas
 
     public void OnMouseDown()
     {
-        _canBeDragged = true;
         _rb.useGravity = false;
         // Each assignment replaces the previous one, so only the last constraint set here is in
         // force.

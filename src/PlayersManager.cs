@@ -134,8 +134,8 @@ public class PlayersManager : MonoBehaviour
 
         _allPlayers.Add(new Student(newName));
 
-        // Renumbering gives the just-filled row its index; rows with empty text keep their current
-        // index, so the trailing blank row stays at 0.
+        // Renumbering gives the just-filled row its index; only the roster's rows are numbered, so
+        // the trailing blank row stays at 0.
         UpdateIndexes();
 
         var g = Instantiate(NameInputPrefab, PlayersPanel.GetComponentInChildren<VerticalLayoutGroup>().transform);
@@ -200,10 +200,9 @@ public class PlayersManager : MonoBehaviour
 
     private void UpdateIndexes()
     {
-        for (int index = 0; index < _namesInput.Count; index++)
+        for (int index = 0; index < _allPlayers.Count; index++)
         {
-            if (!string.IsNullOrEmpty(_namesInput[index].Input.text))
-                _namesInput[index].SetIndex(index + 1);
+            _namesInput[index].SetIndex(index + 1);
         }
     }
 

@@ -35,9 +35,12 @@ public class Timer : MonoBehaviour
         Display();
     }
 
+    /// <summary>
+    /// Pauses a running count, or starts it while time is left.
+    /// </summary>
     public void StartStop()
     {
-        _isRunning = !_isRunning;
+        _isRunning = !_isRunning && _timeLeft > 0;
     }
 
     void Update()

@@ -135,9 +135,11 @@ public class JobTests : GameTest
         Assert.Equal("Temps écoulé !", TextOf("Boite"));
         Assert.True(Shown("FinDuTemps"));
         Assert.False(Current.Dummy.gameObject.activeSelf);
-        Do("wait 4");
+        // Chrono pressed while the message shows has no time left to count.
+        Do("click Chrono", "wait 4");
         Assert.NotEqual(first, Current.Name);
         Assert.Equal("Au tour de " + Current.Name, TextOf("TexteTour"));
+        Assert.Equal("0:10", TextOf("Timer"));
 
         Do("click Chrono", "wait 10.2");
         Assert.Equal(Current.Name + " joue", TextOf("TexteTour"));
@@ -151,14 +153,17 @@ public class JobTests : GameTest
     public void Placing_ByMouseAndFromTheDragButton_OutsideTheLimitsGoesBackToTheSpawn()
     {
         ChooseSituation(1, "Alice");
-        Do("click Attente10", "click Commencer", "click Chrono", "wait 10.2");
+        Do("click Attente10", "click Commencer");
+        Vector3 spawn = GameManager.Instance.CharSpawnPoint.transform.position;
+        Host.Drag("dummy", 2, 2);
+        Assert.Equal(spawn, Current.Dummy.transform.position);
+        Do("click Chrono", "wait 10.2");
         Host.Drag("dummy", 5, 1);
         Assert.Equal(new Vector3(5, 0, 1), Current.Dummy.transform.position);
 
         Do("hold DragSamu");
         Assert.False(Shown("DragSamu"));
-        Do("drop 25 1");
-        Vector3 spawn = GameManager.Instance.CharSpawnPoint.transform.position;
+        Do("drop 40 10");
         Assert.Equal(spawn, Current.Samurai.transform.position);
         Assert.True(Current.Samurai.IsInsideLimits);
         Assert.True(Shown("DragSamu"));
@@ -219,24 +224,33 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void SituationCameras_NextViewSkipAndNextPosition()
+    public void SituationCameras_NextViewSkipAndNextPositionOfTheChosenSituation()
     {
         ChooseSituation(5, "Alice");
-        Do("wait 0.1", "click VueSuivante");
-        Assert.False(Shown("Apercu5"));
-        Assert.True(Find("CameraConducteur").activeSelf);
         Do("click VueSuivante");
-        Assert.False(Find("CameraConducteur").activeSelf);
-        Assert.True(Find("CameraConducteur", 2).activeSelf);
+        Assert.Equal("CameraConducteur (400.00, 0.00, 0.00)", Cameras());
+        Do("click VueSuivante");
+        Assert.Equal("CameraConducteur (400.00, 0.00, 30.00)", Cameras());
+        Do("click VueSuivante");
+        Assert.Equal("Apercu5 (400.00, 40.00, 15.00)", Cameras());
 
-        Do("click Passer");
-        Assert.True(Shown("Apercu5"));
-        Assert.False(Find("CameraConducteur", 2).activeSelf);
-
+        Do("click VueSuivante", "click Passer");
+        Assert.Equal("Apercu5 (400.00, 40.00, 15.00)", Cameras());
         Do("click Position");
-        Assert.Equal(Find("Position1").transform.position, Camera.main.transform.position);
+        Assert.Equal("Apercu5 (400.00, 20.00, -20.00)", Cameras());
         Do("click Position", "click Position");
-        Assert.Equal(Find("Position1").transform.position, Camera.main.transform.position);
+        Assert.Equal("Apercu5 (400.00, 20.00, -20.00)", Cameras());
+
+        PlayTurns((405, 0, 400, 10));
+        Do("wait 12", "click RetourMenu", "click Scene2", "click Choisir", "click VueSuivante");
+        Assert.Equal("CameraConducteur (100.00, 0.00, 0.00)", Cameras());
+        Do("click Passer");
+        Assert.Equal("Apercu2 (100.00, 40.00, 15.00)", Cameras());
+    }
+
+    string Cameras()
+    {
+        return Host.Look().Split("Caméra : ")[1].Trim();
     }
 
     [Fact]
@@ -251,6 +265,15 @@ public class JobTests : GameTest
             Assert.True(canvas == null);
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         }
+        Do("type Bob", "click Jouer", "click Scene4", "click Choisir");
+        PlayTurns((305, 0, 300, 10), (305, 0, 300, 10));
+        Do("wait 16");
+        Assert.True(Shown("RetourMenu"));
+        Do("click RetourMenu", "click SceneMenu", "click Jouer", "click Choisir");
+        PlayTurns((305, 0, 300, 10), (305, 0, 300, 10));
+        Do("wait 16");
+        Assert.True(Shown("RetourMenu"));
+
         GameObject kept = Find("PlayersCanvas");
         Do("click Suivant");
         Assert.Same(kept, Find("PlayersCanvas"));

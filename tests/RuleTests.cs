@@ -27,6 +27,11 @@ public class RuleTests : GameTest
         Do("focus 2", "type Denis", "focus 3", "type Alice");
         Assert.Equal(new[] { "Alice", "Denis", "Alice" }, NameFields());
         Assert.True(Shown("Avertissement"));
+
+        // The blank row that kept a rejected name is still the new-name row after a deletion.
+        Do("click Supprimer 1", "focus 2", "type Paul");
+        Assert.Equal(new[] { "Denis", "Paul", "" }, NameFields());
+        Assert.Equal(new[] { 1, 2, 0 }, PlayersManager.Instance.PlayersPanel.GetComponentsInChildren<NameInput>().Select(n => n.Index));
     }
 
     [Fact]
@@ -166,6 +171,15 @@ public class RuleTests : GameTest
         GameManager.Instance.InitializeSituation(situation);
         Assert.Contains("Warning: We found more than one CharSpawn", Output.ToString());
         Assert.Same(first, GameManager.Instance.CharSpawnPoint);
+    }
+
+    [Fact]
+    public void Host_ACommandThatFailsIsPrintedAndTheNextRuns()
+    {
+        Do("type Alice", "click Start", "click Start", "click Jouer", "click Choisir");
+        Host.Run(new System.IO.StringReader("drag dummy 5 0\nlook\n"));
+        Assert.Contains("Error: System.ArgumentOutOfRangeException", Output.ToString());
+        Assert.Contains("Caméra : Apercu1", Output.ToString());
     }
 
     [Fact]
