@@ -13,7 +13,7 @@ public abstract class Character : MonoBehaviour, IWorldCanvas
 
     public bool IsInsideLimits = true;
     private bool _canBeDragged = true;
-    private Vector2 _iniPos;
+    private Vector3 _iniPos;
 
     [SerializeField]
     protected int _nbAngleMort;
@@ -140,10 +140,9 @@ public abstract class Character : MonoBehaviour, IWorldCanvas
     public void OnMouseDown()
     {
         _rb.useGravity = false;
-        // Each assignment replaces the previous one, so only the last constraint set here is in
-        // force.
+        // X and then Z rotation are frozen while the character is held.
         _rb.constraints = RigidbodyConstraints.FreezeRotationX;
-        _rb.constraints = RigidbodyConstraints.FreezeRotationZ;
+        _rb.constraints |= RigidbodyConstraints.FreezeRotationZ;
         this.transform.localRotation = Quaternion.identity;
         audiomanager.CharactersSounds();
     }

@@ -31,10 +31,15 @@ public class InteriorViews : MonoBehaviour
     public bool ToRight = false;
 
     /// <summary>
-    /// Every enable returns to the car view, the only view that shows the center button.
+    /// Every enable returns to the car view, the only view that shows the center button, looking
+    /// ahead with the mirrors' buttons shown.
     /// </summary>
     private void OnEnable()
     {
+        ToLeft = false;
+        ToCenter = false;
+        ToRight = false;
+        MirrorsBtn.SetActive(true);
         _camera = CarCam;
         CarCam.gameObject.SetActive(true);
         TruckCam.gameObject.SetActive(false);
@@ -46,8 +51,8 @@ public class InteriorViews : MonoBehaviour
 
     /// <summary>
     /// Actions are chosen by the button GameObject's name, so renaming a button in the scene
-    /// silently disables its action. The direction flags are set independently, and only Return
-    /// clears them.
+    /// silently disables its action. The direction flags are set independently, and Return or a
+    /// new enable clears them.
     /// </summary>
     public void OnClick(Button btn)
     {

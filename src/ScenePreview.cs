@@ -43,6 +43,9 @@ public class ScenePreview : MonoBehaviour
                 // are used as they are.
                 _camera.rect = new Rect(float1, float2, float3 - (float4 * float5), float6);
                 Cam1.gameObject.SetActive(true);
+                // The other previews are turned off as the scene checks below would do.
+                foreach (Camera cam in new[] { Cam2, Cam3, Cam4, Cam5, Cam6, Cam7 })
+                    cam.gameObject.SetActive(false);
                 return;
             }
 

@@ -133,9 +133,10 @@ public class Student
 
     public void EnableDrag(bool b)
     {
-        // This requires both characters to exist, which is ensured after InstantiateDummy and
-        // InstantiateSamurai have run.
-        Dummy.EnableDrag(b);
-        Samurai.EnableDrag(b);
+        // A character not created yet is skipped, as in EnableChar.
+        if (Dummy != null)
+            Dummy.EnableDrag(b);
+        if (Samurai != null)
+            Samurai.EnableDrag(b);
     }
 }

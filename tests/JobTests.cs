@@ -91,9 +91,14 @@ public class JobTests : GameTest
         Assert.False(Find("CameraMoto").GetComponent<Animator>().GetBool("ToLeft"));
         Assert.True(Shown("CameraMoto"));
 
-        Do("click BackMenu");
+        Do("click Right", "click BackMenu");
         Assert.False(Shown("ViewsSelection"));
         Assert.False(Find("MenuCamera").GetComponent<AnimatorManager>().CamToInterior);
+
+        // Opened again, the views look ahead with the mirrors' buttons back.
+        Do("click Interieur");
+        Assert.True(Shown("Right"));
+        Assert.False(Find("ViewsSelection").GetComponent<InteriorViews>().ToRight);
     }
 
     [Fact]
@@ -103,6 +108,12 @@ public class JobTests : GameTest
         Assert.Equal(TextOf("Description3"), TextOf("Description"));
         Assert.True(Shown("Apercu3"));
         Assert.False(Shown("Apercu1"));
+        // Closed and opened again, the panel shows the first preview alone.
+        MenuCamera.Instance.Scenes();
+        MenuCamera.Instance.Scenes();
+        Assert.True(Shown("Apercu1"));
+        Assert.False(Shown("Apercu3"));
+        Do("click Scene3");
 
         Do("click Choisir");
         Assert.Equal("Apercu3", Camera.main.name);
@@ -212,6 +223,7 @@ public class JobTests : GameTest
         Do("wait 12", "click RetourMenu");
 
         Assert.False(first.Dummy.gameObject.activeSelf);
+        Assert.Equal(Find("CharSpawn", 2).transform.position, first.Samurai.transform.position);
         Assert.False(Find("AngleMort", 2).activeSelf);
         Assert.False(Find("Sol", 2).activeSelf);
         Assert.False(GameObject.FindGameObjectsWithTag("HolyAura").Any(p => p.GetComponent<ParticleSystem>().isPlaying));
