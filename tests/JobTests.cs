@@ -253,8 +253,13 @@ public class JobTests : GameTest
         Do("click Position", "click Position");
         Assert.Equal("Apercu5 (400.00, 20.00, -20.00)", Cameras());
 
+        Do("click VueSuivante");
         PlayTurns((405, 0, 400, 10));
-        Do("wait 12", "click RetourMenu", "click Scene2", "click Choisir", "click VueSuivante");
+        Assert.Equal(new Vector3(405, 0, 0), Players.Single().Dummy.transform.position);
+        Do("wait 12", "click RetourMenu");
+        Assert.Equal("MenuCamera", Camera.main.name);
+        Assert.DoesNotContain("CameraConducteur", Cameras());
+        Do("click Scene2", "click Choisir", "click VueSuivante");
         Assert.Equal("CameraConducteur (100.00, 0.00, 0.00)", Cameras());
         Do("click Passer");
         Assert.Equal("Apercu2 (100.00, 40.00, 15.00)", Cameras());
