@@ -94,13 +94,13 @@ public class Student
         }
     }
 
-    public void InstantiateDummy(GameObject ninjaPrefab, Vector3 positionDummy)
+    public void InstantiateDummy(GameObject dummyPrefab, Vector3 positionDummy)
     {
         // An existing character is reused and moved to the spawn point; a new one is created only
         // on the first turn.
         if (Dummy == null)
         {
-            Dummy = UnityEngine.Object.Instantiate(ninjaPrefab, positionDummy, Quaternion.identity).GetComponent<Dummy>();
+            Dummy = UnityEngine.Object.Instantiate(dummyPrefab, positionDummy, Quaternion.identity).GetComponent<Dummy>();
             Dummy.DisplayName(Name);
         }
         else
