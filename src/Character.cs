@@ -206,10 +206,9 @@ public abstract class Character : MonoBehaviour, IWorldCanvas
 
     public void PlayParticlesAt(GameObject effectPrefab, Vector3 position, string tag = null)
     {
-        List<GameObject> particles = new List<GameObject>();
         // Reuses an idle pooled effect with the same tag before creating a new one; a new instance
         // is made when none exist or all are playing. The tag must be non-null and defined.
-        particles = GameObject.FindGameObjectsWithTag(tag).ToList();
+        List<GameObject> particles = GameObject.FindGameObjectsWithTag(tag).ToList();
         if(particles.Count <= 0)
         {
             GameObject g = GameObject.Instantiate(effectPrefab);

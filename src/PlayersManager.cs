@@ -257,7 +257,7 @@ public class PlayersManager : MonoBehaviour
     {
         // If more unplayed students remain than were just picked, the picked ones are simply
         // marked as played.
-        List<Student> l = new List<Student>(BuildHasPlayedList(false));
+        List<Student> l = BuildHasPlayedList(false);
         if (l.Count > _currentPlayers.Count)
         {
             foreach (Student student in _currentPlayers)
@@ -341,16 +341,16 @@ public class PlayersManager : MonoBehaviour
             return;
         }
 
-        List<Student> l = new List<Student>(BuildHasPlayedList(false));
+        List<Student> l = BuildHasPlayedList(false);
         // Unplayed students have priority; when there are too few, the slots left over are filled
         // from those who already played.
         if (l.Count > NbPlayerPerLevel)
         {
-            _currentPlayers = new List<Student>(PickX(NbPlayerPerLevel, l));
+            _currentPlayers = PickX(NbPlayerPerLevel, l);
         }
         else
         {
-            List<Student> l2 = new List<Student>(PickX(NbPlayerPerLevel - l.Count, BuildHasPlayedList(true)));
+            List<Student> l2 = PickX(NbPlayerPerLevel - l.Count, BuildHasPlayedList(true));
             _currentPlayers = new List<Student>(l);
             foreach (Student student in l2)
             {
