@@ -104,6 +104,7 @@ public class CameraManager : MonoBehaviour
         if (_currentVehicleCameraIndex < _cameras.Count)
         {
             _cameras[_currentVehicleCameraIndex].gameObject.SetActive(true);
+            _cameras[_currentVehicleCameraIndex].tag = "MainCamera";
             _currentCamera = _cameras[_currentVehicleCameraIndex];
         }
         else

@@ -259,7 +259,11 @@ public class JobTests : GameTest
         Do("wait 12", "click RetourMenu");
         Assert.Equal("MenuCamera", Camera.main.name);
         Assert.DoesNotContain("CameraConducteur", Cameras());
-        Do("click Scene2", "click Choisir", "click VueSuivante");
+        Do("click Scene5", "click Choisir", "click VueSuivante", "click VueSuivante", "click VueSuivante");
+        Assert.Equal("CameraConducteur (400.00, 0.00, 30.00)", Cameras());
+        PlayTurns((395, 0, 400, 10));
+        Assert.Equal(new Vector3(395, 0, 0), Players.Single().Dummy.transform.position);
+        Do("wait 12", "click RetourMenu", "click Scene2", "click Choisir", "click VueSuivante");
         Assert.Equal("CameraConducteur (100.00, 0.00, 0.00)", Cameras());
         Do("click Passer");
         Assert.Equal("Apercu2 (100.00, 40.00, 15.00)", Cameras());
